@@ -221,7 +221,7 @@ public class Frighting_script : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns true when the attack hits. With equal hit and dodge, a roll from 1 up to hit+dodge
+    /// Returns true when the attack is dodged. With equal hit and dodge, a roll from 1 up to hit+dodge
     /// must reach 1.5 times hit; with hit 10 and dodge 10, that means a roll of at least 15 out of
     /// 1..20.
     /// </summary>

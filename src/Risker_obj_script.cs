@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Risker_obj_script : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Shops_script : MonoBehaviour
+{
+    public void Show()
+    {
+        gameObject.SetActive(true);
+    }
+}
