@@ -15,7 +15,7 @@ public class FightTests : SceneTest
         Assert.Contains("Room1: 哥布林", scene.Texts());
         Type("Fright_btn");
         RunUntil(() => !Fight.onReading);
-        scene.Run(1);
+        scene.Run(1.1f);
         Assert.Equal(1, User.MapData["1,1,1"]);
         Assert.Equal(1, User.packeageData["5"]);
         Assert.False(TataGai.FrigorLeaveScript.Fright_btn.gameObject.activeSelf);

@@ -41,6 +41,6 @@ public abstract class SceneTest
     {
         Type("Room1", "Fright_btn");
         RunUntil(() => !Fight.onReading);
-        scene.Run(1);
+        scene.Run(1.1f);
     }
 }
