@@ -72,6 +72,7 @@ public class Scene
             var row = frighting.risSkillName_s[i] = Add<RisSkillName_script>("Risker" + i, frighting.transform);
             row.ParentScript = frighting;
             row.Reading_slid = Add<Slider>("Reading_slid", row.transform);
+            row.Reading_slid.maxValue = 1;
             row.Skill_btn = Labelled<Button>("Skill_btn" + i, row.transform, "");
             row.Name_txt = row.Skill_btn.GetComponentInChildren<Text>();
         }
