@@ -16,28 +16,33 @@ public class Dearis_script : MonoBehaviour
 
     void Start()
     {
-        // Each cost entry is checked and paid on its own, so with several costs the revive happens
-        // as soon as the first affordable one is paid; the object is destroyed at the end of the
-        // frame, not at once.
+        // Every cost entry is checked first; the costs are paid and the adventurer revived only
+        // when all of them are affordable. The object is destroyed at the end of the frame, not at once.
         Redo_btn.onClick.AddListener(() =>
         {
+            bool enough = true;
             foreach (var item in ReItems.Keys)
             {
-                if (UnitySingleton<DataManager>.Instance.userData.packeageData[item] >= ReItems[item])
+                if (UnitySingleton<DataManager>.Instance.userData.packeageData[item] < ReItems[item])
                 {
-                    // The cost is stored as float and cast to int here, so a fractional amount
-                    // such as 2.5 removes only 2 items.
-                    UnitySingleton<DataManager>.Instance.userData.packeageData[item] -= (int)ReItems[item];
-                    UnitySingleton<TipsTextManager>.Instance.TipsText.Enqueue(Singleton<CfgController>.Instance.ReadItemCfg(item).Name + "-" + (int)ReItems[item]);
-                    UnitySingleton<DataManager>.Instance.userData.armyData[risker.ID] += 1;
-                    UnitySingleton<DataManager>.Instance.userData.DeathRis.Remove(risker.ID);
-                    Destroy(gameObject);
-                }
-                else
-                {
+                    enough = false;
                     UnitySingleton<TipsTextManager>.Instance.TipsText.Enqueue(Singleton<CfgController>.Instance.ReadItemCfg(item).Name + "数量不足");
                 }
             }
+            if (!enough)
+            {
+                return;
+            }
+            foreach (var item in ReItems.Keys)
+            {
+                // The cost is stored as float and cast to int here, so a fractional amount
+                // such as 2.5 removes only 2 items.
+                UnitySingleton<DataManager>.Instance.userData.packeageData[item] -= (int)ReItems[item];
+                UnitySingleton<TipsTextManager>.Instance.TipsText.Enqueue(Singleton<CfgController>.Instance.ReadItemCfg(item).Name + "-" + (int)ReItems[item]);
+            }
+            UnitySingleton<DataManager>.Instance.userData.armyData[risker.ID] += 1;
+            UnitySingleton<DataManager>.Instance.userData.DeathRis.Remove(risker.ID);
+            Destroy(gameObject);
         });
         Die_btn.onClick.AddListener(() =>
         {

@@ -123,10 +123,15 @@ public class PointTests : SceneTest
         Assert.Equal(2, User.armyData["1"]);
         Assert.Equal(new[] { "2" }, User.DeathRis);
 
+        User.packeageData["4"] = 1;
+        Type("Redo_btn");
+        Assert.Equal(1, User.packeageData["4"]);
+        Assert.Equal(new[] { "2" }, User.DeathRis);
+
         Type("Die_btn");
         Assert.Empty(User.DeathRis);
         Assert.Equal(60, User.packeageData["1"]);
-        Assert.Equal(1, User.packeageData["4"]);
+        Assert.Equal(2, User.packeageData["4"]);
         Assert.Equal(0, TataGai.cemetery_Script.transform.childCount);
     }
 
