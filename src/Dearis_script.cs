@@ -76,10 +76,9 @@ public class Dearis_script : MonoBehaviour
         // Config format is "id,amount;id,amount". A duplicate id makes Dictionary.Add throw, and
         // an entry without a comma makes strArrNext[1] throw.
         var strArr = str0.Trim().Split(';');
-        string[] strArrNext;
         foreach (var str in strArr)
         {
-            strArrNext = str.Trim().Split(',');
+            var strArrNext = str.Trim().Split(',');
             ReItems.Add(strArrNext[0], float.Parse(strArrNext[1]));
             // The label is overwritten on each pass, so with several cost entries only the last
             // one is shown.
@@ -90,10 +89,9 @@ public class Dearis_script : MonoBehaviour
     void SetBurialItems(string str0)
     {
         var strArr = str0.Trim().Split(';');
-        string[] strArrNext;
         foreach (var str in strArr)
         {
-            strArrNext = str.Trim().Split(',');
+            var strArrNext = str.Trim().Split(',');
             BurialItems.Add(strArrNext[0], float.Parse(strArrNext[1]));
             // As with revive costs, only the last burial reward entry ends up on the button label.
             Die_btn.transform.GetChild(1).GetComponent<Text>().text = Singleton<CfgController>.Instance.ReadItemCfg(strArrNext[0]).Name + "+" + strArrNext[1];

@@ -62,7 +62,7 @@ public class FallingView_script : MonoBehaviour
         {
             UnitySingleton<DataManager>.Instance.userData.packeageData[btnData_.item.Id] += (int)btnData_.item.Amount;
             UnitySingleton<TipsTextManager>.Instance.TipsText.Enqueue("获得 " + btnData_.item.Amount + " 金币");
-            btnData_.item.Amount -= btnData_.item.Amount;
+            btnData_.item.Amount = 0;
             btnData_.SetData(btnData_.item);
         }
         else
@@ -140,7 +140,7 @@ public class FallingView_script : MonoBehaviour
             else
             {
                 // The count is copied first because the loop lowers item.Amount while it runs.
-                float num = (float)btnDat.item.Amount;
+                var num = btnDat.item.Amount;
                 for (int Num = 0; Num < num; Num++)
                 {
                     if (UnitySingleton<Switch_script>.Instance.BagRAM < UnitySingleton<Switch_script>.Instance.BagROM)

@@ -227,11 +227,10 @@ public class Frighting_script : MonoBehaviour
     /// </summary>
     public bool IsDodge(float tardod, float myhit)//反闪避率
     {
-        float num = myhit - tardod;
-        if (num == 0)
+        float diff = myhit - tardod;
+        if (diff == 0)
         {
-            var num0 = myhit * 1.5f;
-            if (Random.Range(1, myhit + tardod) >= num0)
+            if (Random.Range(1, myhit + tardod) >= myhit * 1.5f)
             {
                 return true;
             }
@@ -240,10 +239,9 @@ public class Frighting_script : MonoBehaviour
                 return false;
             }
         }
-        else if (num < 0)
+        else if (diff < 0)
         {
-            num = myhit;
-            if (Random.Range(1, myhit + tardod - 2) >= num)
+            if (Random.Range(1, myhit + tardod - 2) >= myhit)
             {
                 return true;
             }
@@ -413,7 +411,7 @@ public class Frighting_script : MonoBehaviour
             default:
                 // Unlisted monster ids get a random controller, so their look can change between
                 // fights.
-                MonAnima.runtimeAnimatorController = MonAniCons[UnityEngine.Random.Range(0, MonAniCons.Length)];
+                MonAnima.runtimeAnimatorController = MonAniCons[Random.Range(0, MonAniCons.Length)];
                 break;
         }
     }
