@@ -71,30 +71,30 @@ public class Dearis_script : MonoBehaviour
         SetBurialItems(risker.BurialItem);
     }
 
-    void SetReItems(string str0)
+    void SetReItems(string config)
     {
         // Config format is "id,amount;id,amount". A duplicate id makes Dictionary.Add throw, and
-        // an entry without a comma makes strArrNext[1] throw.
-        var strArr = str0.Trim().Split(';');
-        foreach (var str in strArr)
+        // an entry without a comma makes pair[1] throw.
+        var entries = config.Trim().Split(';');
+        foreach (var entry in entries)
         {
-            var strArrNext = str.Trim().Split(',');
-            ReItems.Add(strArrNext[0], float.Parse(strArrNext[1]));
+            var pair = entry.Trim().Split(',');
+            ReItems.Add(pair[0], float.Parse(pair[1]));
             // The label is overwritten on each pass, so with several cost entries only the last
             // one is shown.
-            Redo_btn.transform.GetChild(1).GetComponent<Text>().text = Singleton<CfgController>.Instance.ReadItemCfg(strArrNext[0]).Name + "-" + strArrNext[1];
+            Redo_btn.transform.GetChild(1).GetComponent<Text>().text = Singleton<CfgController>.Instance.ReadItemCfg(pair[0]).Name + "-" + pair[1];
         }
     }
 
-    void SetBurialItems(string str0)
+    void SetBurialItems(string config)
     {
-        var strArr = str0.Trim().Split(';');
-        foreach (var str in strArr)
+        var entries = config.Trim().Split(';');
+        foreach (var entry in entries)
         {
-            var strArrNext = str.Trim().Split(',');
-            BurialItems.Add(strArrNext[0], float.Parse(strArrNext[1]));
+            var pair = entry.Trim().Split(',');
+            BurialItems.Add(pair[0], float.Parse(pair[1]));
             // As with revive costs, only the last burial reward entry ends up on the button label.
-            Die_btn.transform.GetChild(1).GetComponent<Text>().text = Singleton<CfgController>.Instance.ReadItemCfg(strArrNext[0]).Name + "+" + strArrNext[1];
+            Die_btn.transform.GetChild(1).GetComponent<Text>().text = Singleton<CfgController>.Instance.ReadItemCfg(pair[0]).Name + "+" + pair[1];
         }
     }
 }

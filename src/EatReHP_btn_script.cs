@@ -21,9 +21,9 @@ public class EatReHP_btn_script : MonoBehaviour
 
     private void OnEnable()
     {
-        var clo = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
+        var fishIndex = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
         // "4" is the dried-fish bag item id; -1 means it is not in the bag, so the count reads 0.
-        FrishAmound_txt.text = "鱼干X" + (clo != -1 ? ReVal(UnitySingleton<Switch_script>.Instance.BagItemes[clo].Amount) : 0);
+        FrishAmound_txt.text = "鱼干X" + (fishIndex != -1 ? NonNegative(UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount) : 0);
 
         // Opening the panel starts the cooldown full, so eating cannot happen the moment a fight
         // begins.
@@ -43,11 +43,11 @@ public class EatReHP_btn_script : MonoBehaviour
         if (EatReHP_slider.value <= 0 && frighting_Script.onReading)
         {
             UnitySingleton<AudioManager>.Instance.PlayEffectMusic("click");
-            var clo = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
-            if (clo != -1 && UnitySingleton<Switch_script>.Instance.BagItemes[clo].Amount >= 1)
+            var fishIndex = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
+            if (fishIndex != -1 && UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount >= 1)
             {
-                UnitySingleton<Switch_script>.Instance.BagItemes[clo].Amount -= 1;
-                FrishAmound_txt.text = "鱼干X" + ReVal(UnitySingleton<Switch_script>.Instance.BagItemes[clo].Amount);
+                UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount -= 1;
+                FrishAmound_txt.text = "鱼干X" + NonNegative(UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount);
                 // BagRAM counts used bag slots; eating one fish frees one slot.
                 UnitySingleton<Switch_script>.Instance.BagRAM -= 1;
 
@@ -66,7 +66,7 @@ public class EatReHP_btn_script : MonoBehaviour
     /// <summary>
     /// Used for display so that a negative stored amount shows as 0.
     /// </summary>
-    int ReVal(double val)
+    int NonNegative(double val)
     {
         if (val <= 0)
         {

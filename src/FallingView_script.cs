@@ -25,13 +25,13 @@ public class FallingView_script : MonoBehaviour
                 // Random.Range with int arguments excludes the upper bound; for level 2 at Close 3
                 // the amount falls in 2..29. When Close*10 is not above the level, the lower bound
                 // is returned.
-                var amo = Random.Range((int)Singleton<CfgController>.Instance.ReadItemCfg(bagItems[i].Id).Level, UnitySingleton<DataManager>.Instance.userData.Close * 10);
+                var amount = Random.Range((int)Singleton<CfgController>.Instance.ReadItemCfg(bagItems[i].Id).Level, UnitySingleton<DataManager>.Instance.userData.Close * 10);
                 var btn = Instantiate(FallingBtn);
                 btn.transform.parent = transform;
                 btn.transform.localScale = Vector3.one;
                 // This writes into the caller's array element, so the rolled amount stays on that
                 // BagItem object.
-                bagItems[i].Amount = amo;
+                bagItems[i].Amount = amount;
                 btn.transform.GetComponentInChildren<BtnData_script>().SetData(bagItems[i]);
                 btn.GetComponent<Button>().onClick.AddListener(() =>
                 {
@@ -82,7 +82,7 @@ public class FallingView_script : MonoBehaviour
         }
     }
 
-    BtnData_script IsHaveItem(string id)
+    BtnData_script FindItem(string id)
     {
         for (int i = 0; i < transform.childCount; i++)
         {
@@ -100,7 +100,7 @@ public class FallingView_script : MonoBehaviour
     /// </summary>
     public void AddItem(BagItem bagItem)//追加掉落物品
     {
-        var btnDat = IsHaveItem(bagItem.Id);
+        var btnDat = FindItem(bagItem.Id);
         if (btnDat != null)
         {
             btnDat.item.Amount += 1;
@@ -140,8 +140,8 @@ public class FallingView_script : MonoBehaviour
             else
             {
                 // The count is copied first because the loop lowers item.Amount while it runs.
-                var num = btnDat.item.Amount;
-                for (int Num = 0; Num < num; Num++)
+                var count = btnDat.item.Amount;
+                for (int n = 0; n < count; n++)
                 {
                     if (UnitySingleton<Switch_script>.Instance.BagRAM < UnitySingleton<Switch_script>.Instance.BagROM)
                     {

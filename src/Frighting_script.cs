@@ -10,11 +10,11 @@ public class Frighting_script : MonoBehaviour
     public Button Break_btn;
     public MonsterReading_script monsterReading_;
     /// <summary>
-    /// onReading marks the fight as running; onReado guards against scheduling Win or Defeat more
+    /// onReading marks the fight as running; canEnd guards against scheduling Win or Defeat more
     /// than once.
     /// </summary>
     public bool onReading = true;
-    bool onReado = true;
+    bool canEnd = true;
     public MonsterCfg FrigMonster;
     public Risker_obj_script RiskerObjScript;
     public Slider RiskerHP_slid;
@@ -37,10 +37,10 @@ public class Frighting_script : MonoBehaviour
             Reado(true);
         });
         onShow(RiskerHP_slid, RiskerHP_txt);
-        AutoMode_togg.onValueChanged.AddListener((bool ison) =>
+        AutoMode_togg.onValueChanged.AddListener((bool isOn) =>
         {
             UnitySingleton<AudioManager>.Instance.PlayEffectMusic("click");
-            if (ison)
+            if (isOn)
             {
                 AutoMode_togg.transform.GetChild(1).GetComponent<Text>().color = Color.white;
             }
@@ -71,9 +71,9 @@ public class Frighting_script : MonoBehaviour
             {
                 onReading = false;
                 UnitySingleton<Switch_script>.Instance.BttleRecords(RiskerHP_slid.transform, "战败", Color.red);
-                if (onReado)
+                if (canEnd)
                 {
-                    onReado = false;
+                    canEnd = false;
                     Invoke("Defeat", 1);
                 }
             }
@@ -127,9 +127,9 @@ public class Frighting_script : MonoBehaviour
                             TriggerScript.MonIDindex += 1;
                         }
                     }
-                    if (onReado)
+                    if (canEnd)
                     {
-                        onReado = false;
+                        canEnd = false;
                         Invoke("Win", 1);
                     }
                 }
@@ -143,7 +143,7 @@ public class Frighting_script : MonoBehaviour
     /// </summary>
     public void Reado(bool isClose = false)
     {
-        if (onReado)
+        if (canEnd)
         {
             if (isClose)
             {
@@ -174,23 +174,23 @@ public class Frighting_script : MonoBehaviour
         SetMonAnima(FrigMonster.ID);
         monsterReading_.SetMonster(monster);
         Describe_txt.text = monster.Description;
-        var strS = monster.Falling.Trim().Split(',');
+        var ids = monster.Falling.Trim().Split(',');
         // A trailing comma in Falling leaves an empty last entry, which is dropped from the array
         // size.
-        if (strS[strS.Length - 1] == "")
+        if (ids[ids.Length - 1] == "")
         {
-            MFDItem = new BagItem[strS.Length - 1];
+            MFDItem = new BagItem[ids.Length - 1];
         }
         else
         {
-            MFDItem = new BagItem[strS.Length];
+            MFDItem = new BagItem[ids.Length];
         }
         for (int i = 0; i < MFDItem.Length; i++)
         {
             // An empty entry in the middle leaves a null slot, which FallingItem skips.
-            if (strS[i] != "")
+            if (ids[i] != "")
             {
-                MFDItem[i] = new BagItem(strS[i], Singleton<CfgController>.Instance.ReadItemCfg(strS[i]).Name, 1);
+                MFDItem[i] = new BagItem(ids[i], Singleton<CfgController>.Instance.ReadItemCfg(ids[i]).Name, 1);
             }
         }
         for (int i = 0; i < risSkillName_s.Length; i++)
@@ -267,23 +267,23 @@ public class Frighting_script : MonoBehaviour
 
     void Win()
     {
-        onReado = true;
+        canEnd = true;
         ParentScript.FrightWin();
     }
 
     void Defeat()
     {
-        onReado = true;
+        canEnd = true;
         ParentScript.FrightDefeat("全军覆没");
     }
     void PointFalling()
     {
         if (TriggerScript.eventPoint.Falling != "")
         {
-            var strs = TriggerScript.eventPoint.Falling.Trim().Split(',');
-            for (int i = 0; i < strs.Length; i++)
+            var ids = TriggerScript.eventPoint.Falling.Trim().Split(',');
+            for (int i = 0; i < ids.Length; i++)
             {
-                FallTaskItem(strs[i]);
+                FallTaskItem(ids[i]);
             }
         }
     }
