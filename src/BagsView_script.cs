@@ -10,14 +10,14 @@ public class BagsView_script : MonoBehaviour
     public void AddItem(BagItem bagItem)
     {
         var switchScript = UnitySingleton<Switch_script>.Instance;
-        var index = switchScript.FinBaItIndex(bagItem.Id);
+        var index = switchScript.FindBagItemIndex(bagItem.Id);
         if (index != -1)
         {
-            switchScript.BagItemes[index].Amount += 1;
+            switchScript.BagItems[index].Amount += 1;
         }
         else
         {
-            switchScript.BagItemes.Add(new BagItem(bagItem.Id, bagItem.Name, 1));
+            switchScript.BagItems.Add(new BagItem(bagItem.Id, bagItem.Name, 1));
         }
         switchScript.BagRAM += 1;
         ReFiled();
@@ -29,7 +29,7 @@ public class BagsView_script : MonoBehaviour
         {
             Destroy(transform.GetChild(i).gameObject);
         }
-        foreach (var item in UnitySingleton<Switch_script>.Instance.BagItemes)
+        foreach (var item in UnitySingleton<Switch_script>.Instance.BagItems)
         {
             if (item.Amount > 0)
             {

@@ -21,9 +21,9 @@ public class EatReHP_btn_script : MonoBehaviour
 
     private void OnEnable()
     {
-        var fishIndex = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
+        var fishIndex = UnitySingleton<Switch_script>.Instance.FindBagItemIndex("4");
         // "4" is the dried-fish bag item id; -1 means it is not in the bag, so the count reads 0.
-        FrishAmound_txt.text = "鱼干X" + (fishIndex != -1 ? NonNegative(UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount) : 0);
+        FrishAmound_txt.text = "鱼干X" + (fishIndex != -1 ? NonNegative(UnitySingleton<Switch_script>.Instance.BagItems[fishIndex].Amount) : 0);
 
         // Opening the panel starts the cooldown full, so eating cannot happen the moment a fight
         // begins.
@@ -43,11 +43,11 @@ public class EatReHP_btn_script : MonoBehaviour
         if (EatReHP_slider.value <= 0 && frighting_Script.onReading)
         {
             UnitySingleton<AudioManager>.Instance.PlayEffectMusic("click");
-            var fishIndex = UnitySingleton<Switch_script>.Instance.FinBaItIndex("4");
-            if (fishIndex != -1 && UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount >= 1)
+            var fishIndex = UnitySingleton<Switch_script>.Instance.FindBagItemIndex("4");
+            if (fishIndex != -1 && UnitySingleton<Switch_script>.Instance.BagItems[fishIndex].Amount >= 1)
             {
-                UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount -= 1;
-                FrishAmound_txt.text = "鱼干X" + NonNegative(UnitySingleton<Switch_script>.Instance.BagItemes[fishIndex].Amount);
+                UnitySingleton<Switch_script>.Instance.BagItems[fishIndex].Amount -= 1;
+                FrishAmound_txt.text = "鱼干X" + NonNegative(UnitySingleton<Switch_script>.Instance.BagItems[fishIndex].Amount);
                 // BagRAM counts used bag slots; eating one fish frees one slot.
                 UnitySingleton<Switch_script>.Instance.BagRAM -= 1;
 
@@ -56,7 +56,7 @@ public class EatReHP_btn_script : MonoBehaviour
                 frighting_Script.RiskerHP_slid.value += UnitySingleton<Switch_script>.Instance.EatReHP;
                 frighting_Script.RiskerHP_txt.text = frighting_Script.RiskerHP_slid.value + "/" + frighting_Script.RiskerHP_slid.maxValue;
 
-                UnitySingleton<Switch_script>.Instance.BttleRecords(frighting_Script.RiskerHP_slid.transform, "+" + UnitySingleton<Switch_script>.Instance.EatReHP, Color.green);
+                UnitySingleton<Switch_script>.Instance.BattleRecords(frighting_Script.RiskerHP_slid.transform, "+" + UnitySingleton<Switch_script>.Instance.EatReHP, Color.green);
 
                 EatReHP_slider.value = EatReHP_slider.maxValue;
             }

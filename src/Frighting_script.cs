@@ -70,7 +70,7 @@ public class Frighting_script : MonoBehaviour
             if (HP <= 0)
             {
                 onReading = false;
-                UnitySingleton<Switch_script>.Instance.BttleRecords(RiskerHP_slid.transform, "战败", Color.red);
+                UnitySingleton<Switch_script>.Instance.BattleRecords(RiskerHP_slid.transform, "战败", Color.red);
                 if (canEnd)
                 {
                     canEnd = false;
@@ -92,7 +92,7 @@ public class Frighting_script : MonoBehaviour
                     onReading = false;
                     monsterReading_.ClearExceStates();
 
-                    UnitySingleton<Switch_script>.Instance.BttleRecords(monsterReading_.MonsterSkill_slider.transform, monsterReading_.My.Name + "倒下了", Color.red);
+                    UnitySingleton<Switch_script>.Instance.BattleRecords(monsterReading_.MonsterSkill_slider.transform, monsterReading_.My.Name + "倒下了", Color.red);
                     if (TriggerScript != null)
                     {
                         // IsLast() == 0 only moves on to the next monster index: no map save, no
@@ -430,6 +430,6 @@ public class Frighting_script : MonoBehaviour
             UnitySingleton<DataManager>.Instance.userData.packeageData.Add(id, 1);
         }
 
-        UnitySingleton<Switch_script>.Instance.BttleRecords(ParentScript.transform, "获得：" + Singleton<CfgController>.Instance.ReadItemCfg(id).Name, new Color(1, 0, 0.7f), TextAnchor.MiddleCenter);
+        UnitySingleton<Switch_script>.Instance.BattleRecords(ParentScript.transform, "获得：" + Singleton<CfgController>.Instance.ReadItemCfg(id).Name, new Color(1, 0, 0.7f), TextAnchor.MiddleCenter);
     }
 }

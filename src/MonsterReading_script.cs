@@ -41,14 +41,14 @@ public class MonsterReading_script : MonoBehaviour
         var hp = ParentScript.RiskerHP_slid;
         if (ParentScript.IsDodge(target.DOD, My.HIT))
         {
-            UnitySingleton<Switch_script>.Instance.BttleRecords(hp.transform, target.Name + "闪避了" + My.Name + "的攻击", Color.white);
+            UnitySingleton<Switch_script>.Instance.BattleRecords(hp.transform, target.Name + "闪避了" + My.Name + "的攻击", Color.white);
         }
         else
         {
             var damage = My.ATK - ParentScript.DeaATK;
             hp.value -= damage;
             ParentScript.RiskerHP_txt.text = hp.value + "/" + hp.maxValue;
-            UnitySingleton<Switch_script>.Instance.BttleRecords(hp.transform, My.Name + "攻击" + target.Name + " -" + damage, Color.red);
+            UnitySingleton<Switch_script>.Instance.BattleRecords(hp.transform, My.Name + "攻击" + target.Name + " -" + damage, Color.red);
             ParentScript.Death(true, hp.value);
         }
     }
@@ -60,7 +60,7 @@ public class MonsterReading_script : MonoBehaviour
         {
             revived = true;
             MonsterHP_slid.value = MonsterHP_slid.maxValue;
-            UnitySingleton<Switch_script>.Instance.BttleRecords(MonsterSkill_slider.transform, My.Name + "复活了", Color.red);
+            UnitySingleton<Switch_script>.Instance.BattleRecords(MonsterSkill_slider.transform, My.Name + "复活了", Color.red);
             return true;
         }
         return false;

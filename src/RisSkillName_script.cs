@@ -50,12 +50,12 @@ public class RisSkillName_script : MonoBehaviour
         var hp = ParentScript.monsterReading_.MonsterHP_slid;
         if (ParentScript.IsDodge(Target.DOD, risker.HIT))
         {
-            UnitySingleton<Switch_script>.Instance.BttleRecords(hp.transform, risker.Name + "未命中", Color.white);
+            UnitySingleton<Switch_script>.Instance.BattleRecords(hp.transform, risker.Name + "未命中", Color.white);
         }
         else
         {
             hp.value -= risker.ATK;
-            UnitySingleton<Switch_script>.Instance.BttleRecords(hp.transform, risker.Name + "攻击" + Target.Name + " -" + risker.ATK, Color.red);
+            UnitySingleton<Switch_script>.Instance.BattleRecords(hp.transform, risker.Name + "攻击" + Target.Name + " -" + risker.ATK, Color.red);
             ParentScript.Death(false, hp.value);
         }
     }

@@ -7,15 +7,15 @@ using UnityEngine.UI;
 /// </summary>
 public class Switch_script : UnitySingleton<Switch_script>
 {
-    public List<BagItem> BagItemes = new List<BagItem>();
+    public List<BagItem> BagItems = new List<BagItem>();
     public int BagRAM, BagROM;
     public float EatReHP;
     public bool IsTerrScene;
     public RiskerCfg[] Riskers = new RiskerCfg[4];
 
-    public int FinBaItIndex(string id)
+    public int FindBagItemIndex(string id)
     {
-        return BagItemes.FindIndex(item => item.Id == id);
+        return BagItems.FindIndex(item => item.Id == id);
     }
 
     public bool PlayerHaveItem(string id, int amount)
@@ -23,7 +23,7 @@ public class Switch_script : UnitySingleton<Switch_script>
         return UnitySingleton<DataManager>.Instance.userData.packeageData[id] >= amount;
     }
 
-    public void BttleRecords(Transform parent, string str, Color color, TextAnchor anchor = TextAnchor.UpperLeft)
+    public void BattleRecords(Transform parent, string str, Color color, TextAnchor anchor = TextAnchor.UpperLeft)
     {
         var record = new GameObject("Record").AddComponent<Text>();
         record.text = str;

@@ -62,12 +62,12 @@ public class TataGai_script : MonoBehaviour
     public void DiffusePoint()
     {
         var switchScript = UnitySingleton<Switch_script>.Instance;
-        foreach (var item in switchScript.BagItemes)
+        foreach (var item in switchScript.BagItems)
         {
             UnitySingleton<DataManager>.Instance.userData.packeageData[item.Id] += (int)item.Amount;
             UnitySingleton<TipsTextManager>.Instance.TipsText.Enqueue("带回" + item.Name + "X" + (int)item.Amount);
         }
-        switchScript.BagItemes.Clear();
+        switchScript.BagItems.Clear();
         switchScript.BagRAM = 0;
         BagsViewScript.ReFiled();
     }

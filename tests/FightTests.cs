@@ -79,7 +79,7 @@ public class FightTests : SceneTest
     [Fact]
     public void EatingFishHealsAfterTheCooldownUpToTheMaximum()
     {
-        Switch.BagItemes.Add(new BagItem("4", "鱼干", 2));
+        Switch.BagItems.Add(new BagItem("4", "鱼干", 2));
         Switch.BagRAM = 2;
         Type("Room1", "Fright_btn", "AutoMode_togg");
         Fight.DeaATK = Fight.FrigMonster.ATK;

@@ -67,7 +67,7 @@ public class PointTests : SceneTest
         Assert.Equal(goldAmount, User.packeageData["1"]);
         Assert.Equal(fishAmount - 1, fish.Amount);
         Assert.Equal(1, Switch.BagRAM);
-        Assert.Equal(1, Switch.BagItemes.Single(item => item.Id == "4").Amount);
+        Assert.Equal(1, Switch.BagItems.Single(item => item.Id == "4").Amount);
 
         Switch.BagRAM = Switch.BagROM;
         Type("鱼干X" + fish.Amount);
@@ -145,11 +145,11 @@ public class PointTests : SceneTest
     [Fact]
     public void TheEvacuationPointCarriesTheBagHome()
     {
-        Switch.BagItemes.Add(new BagItem("4", "鱼干", 3));
+        Switch.BagItems.Add(new BagItem("4", "鱼干", 3));
         Switch.BagRAM = 3;
         Type("Evacuation", "Fright_btn");
         Assert.Equal(3, User.packeageData["4"]);
-        Assert.Empty(Switch.BagItemes);
+        Assert.Empty(Switch.BagItems);
         Assert.Equal(0, Switch.BagRAM);
     }
 
