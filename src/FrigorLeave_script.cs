@@ -109,8 +109,7 @@ public class FrigorLeave_script : MonoBehaviour
                 {
                     ParentScript.ResAccess_Script.gameObject.SetActive(false);
                     ParentScript.FrightingScript.gameObject.SetActive(true);
-                    // Integer-style halving: for ATK 75 this gives 37.5 if ATK is a float, or 37
-                    // if ATK is an int.
+                    // Halves the monster's attack: for ATK 75 this gives 37.5.
                     ParentScript.FrightingScript.DeaATK = (Singleton<CfgController>.Instance.ReadMonster(monid).ATK * 50) / 100;
                     UnitySingleton<DataManager>.Instance.userData.packeageData[itemid] -= 1;
                 });
